@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class StartGame : MonoBehaviour {
+    public GameObject startGame;
+	void OnClick () {
+        startGame.GetComponent<FreeRunner>().enabled =true;
+	}
+}
