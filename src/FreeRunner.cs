@@ -111,6 +111,7 @@ public class FreeRunner : MonoBehaviour {
 	}
 
 	private void GenerateMaze() {
+		blocks.Clear();
 		Maze = new int[width, height];
 		for (int x = 0; x < width; x++)
 		{
