@@ -10,7 +10,9 @@ public static class Example {
 
 	public static void Main (string[] args) {
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-		Scene.Build();
+		Scene.Build(args.Length > 0 ? args[0] : null);
+		if (args.Length > 1) PlayerPrefs.SetString("playerName", args[1]);
+		Engine.Frame();
 		string line;
 		while ((line = Console.ReadLine()) != null) {
 			string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 
 public static class Scene {
-	public static void Build () {
+	public static void Build (string scoresUrl = null) {
 		Engine.Reset();
 		Material gearMat = new Material { name = "Gear" };
 		GameObject player = Prefab("Player");
@@ -80,6 +80,7 @@ public static class Scene {
 		retry.countDownLabel = countDown;
 		retry.countDownMenu = countDownMenu;
 		gameOverMenu.SetActive(false);
+		if (scoresUrl != null) retry.scoresUrl = table.scoresUrl = scoresUrl;
 	}
 
 	static GameObject Prefab (string name) {

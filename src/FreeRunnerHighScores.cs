@@ -14,6 +14,7 @@ public class FreeRunnerHighScores : MonoBehaviour {
     public GameObject freeRunnerLabel;
 	public string[] lines;
 	public int x;
+	public string scoresUrl = "http://game-scores.example";
 	void Start () {
 		uiHighPosition = highScoreTable.GetComponent<UITable>();
 		uiPlayerPosition = playersTable.GetComponent<UITable>();
@@ -25,7 +26,7 @@ public class FreeRunnerHighScores : MonoBehaviour {
             Destroy(gameobject);
         }
 		WebClient WebClient = new WebClient();
-		Stream s = WebClient.OpenRead("http://game-scores.example/game_list/FreeRunHighScores.txt");
+		Stream s = WebClient.OpenRead(scoresUrl + "/game_list/FreeRunHighScores.txt");
 		StreamReader sr = new StreamReader(s);
 		
 		while(!sr.EndOfStream){

@@ -21,6 +21,7 @@ public class Retry : MonoBehaviour
     public GameObject countDownLabel;
     public GameObject countDownMenu;
     public AudioClip applause;
+    public string scoresUrl = "http://game-scores.example";
     void OnClick()
     {
         sendLevel = (level.GetComponent<FreeRunner>().level - 1).ToString();
@@ -35,7 +36,7 @@ public class Retry : MonoBehaviour
     void ValidateScore()
     {
         WebClient WebClient = new WebClient();
-        Stream s = WebClient.OpenRead("http://game-scores.example/game_list/FreeRunHighScores.txt");
+        Stream s = WebClient.OpenRead(scoresUrl + "/game_list/FreeRunHighScores.txt");
         StreamReader sr = new StreamReader(s);
         int x = 0;
         while (!sr.EndOfStream)
@@ -102,7 +103,7 @@ public class Retry : MonoBehaviour
         countDownLabel.GetComponent<UILabel>().text = "NEW HIGHSCORE";
         string sendTotal = sendPlayer + "," + sendLevel + "," + sendScore;
         string sendOverWrite = webPlayer + "," + webLevel + "," + webScore;
-        WWW highScore = new WWW("http://game-scores.example/highScore_post.php?a=69&z=96&st=" + WWW.EscapeURL(sendTotal) + "&so=" + WWW.EscapeURL(sendOverWrite));
+        WWW highScore = new WWW(scoresUrl + "/highScore_post.php?a=69&z=96&st=" + WWW.EscapeURL(sendTotal) + "&so=" + WWW.EscapeURL(sendOverWrite));
         yield return new WaitForSeconds(5);
         gameObject.GetComponent<AudioSource>().enabled = false;
         menuCamera.GetComponent<AudioListener>().enabled = false;
