@@ -13,7 +13,7 @@ namespace UnityEngine;
 
 public static class Engine {
 	public const float deltaTime = 0.02f;
-	public static double time;
+	internal static double time;
 	static int frame;
 	public static List<GameObject> objects = new List<GameObject>();
 	internal static List<GameObject> doomed = new List<GameObject>();
@@ -88,7 +88,7 @@ public static class Engine {
 	}
 
 	internal static IEnumerable<Collider> Colliders () {
-		return objects.Where(o => o.active).SelectMany(o => o.components.OfType<Collider>()).Where(c => c.enabled).ToArray();
+		return objects.Where(o => o.active).SelectMany(o => o.components.OfType<Collider>()).Where(c => c.enabled);
 	}
 
 	static void Triggers () {
