@@ -251,9 +251,9 @@ public class FreeRunner : MonoBehaviour {
             exploding = true;
 			menu.SetActive(false);
 			Instantiate(explosion, gameObject.transform.position, transform.rotation);
-	    	exploding = false;
 			Destroy(userPlayer.gameObject);
 			yield return new WaitForSeconds(0);
+	    	exploding = false;
 			playerDestroyed = true;
 		}
 	}

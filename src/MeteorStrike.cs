@@ -24,7 +24,10 @@ public class MeteorStrike : MonoBehaviour {
     IEnumerator DestroyPrefab()
     {
         yield return new WaitForSeconds(5);
-        Destroy(gameObject);
+        if (!hit)
+        {
+            Destroy(gameObject);
+        }
     }
 
 	void OnTriggerEnter(Collider collide)

@@ -28,7 +28,14 @@ public class Retry : MonoBehaviour
         sendScore = score.GetComponent<UILabel>().text;
         sendPlayer = PlayerPrefs.GetString("playerName");
 
-        ValidateScore();
+        try
+        {
+            ValidateScore();
+        }
+        catch (WebException)
+        {
+            NoHighScore();
+        }
 
 
 
@@ -39,6 +46,7 @@ public class Retry : MonoBehaviour
         Stream s = WebClient.OpenRead(scoresUrl + "/game_list/FreeRunHighScores.txt");
         StreamReader sr = new StreamReader(s);
         int x = 0;
+        currentLine = 0;
         while (!sr.EndOfStream)
         {
             string temp = sr.ReadLine();
@@ -83,6 +91,7 @@ public class Retry : MonoBehaviour
                         }
                         else if (currentLine == 11)
                         {
+                            sr.Close();
                             NoHighScore();
                             return;
                         }

@@ -10,13 +10,18 @@ public class ScoreTests {
 	static string Serve (string list) {
 		string listFile = Path.GetTempFileName();
 		File.WriteAllText(listFile, list);
+		int port = FreePort();
+		ScoreServer.Start(port.ToString(), listFile);
+		Scene.Build("http://127.0.0.1:" + port);
+		return listFile;
+	}
+
+	static int FreePort () {
 		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 		probe.Start();
 		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
 		probe.Stop();
-		ScoreServer.Start(port.ToString(), listFile);
-		Scene.Build("http://127.0.0.1:" + port);
-		return listFile;
+		return port;
 	}
 
 	static void GameOverAndRetry (FreeRunner game, string score) {
@@ -46,6 +51,24 @@ public class ScoreTests {
 		Assert.Equal("", Play.Text(game.startCount));
 		Assert.False(game.gameOverMenu.active || game.menu.active);
 		Assert.False(game.userPlayer == null);
+	}
+
+	[Fact]
+	public void RetryReadsNoFurtherThanTheEleventhLineAtEachTryAndStartsANewGameWithTheServerDown () {
+		string list = string.Concat(Enumerable.Range(1, 11).Select(n => "p" + n + ",1," + n + "\n")) + "low,0,-5\n";
+		string listFile = Serve(list);
+		GameObject.Find("Start").SendMessage("OnClick");
+		Engine.Frame();
+		for (int tap = 0; tap < 2; tap++) {
+			GameOverAndRetry(FreeRunner.Instance, "0");
+			Assert.Equal(list, File.ReadAllText(listFile));
+			Assert.False(FreeRunner.Instance.gameOverMenu.active);
+		}
+		Scene.Build("http://127.0.0.1:" + FreePort());
+		GameObject.Find("Start").SendMessage("OnClick");
+		Engine.Frame();
+		GameOverAndRetry(FreeRunner.Instance, "0");
+		Assert.False(FreeRunner.Instance.gameOverMenu.active);
 	}
 
 	[Fact]
