@@ -8,8 +8,8 @@ using Xunit;
 static class Play {
 	static readonly Vector3 parked = new Vector3(0, 50, 0);
 
-	public static FreeRunner Start () {
-		Scene.Build();
+	public static FreeRunner Start (string scoresUrl = null) {
+		Scene.Build(scoresUrl);
 		GameObject.Find("Start").SendMessage("OnClick");
 		Engine.Frame();
 		return FreeRunner.Instance;

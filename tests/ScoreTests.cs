@@ -6,14 +6,12 @@ using UnityEngine;
 using Xunit;
 
 public class ScoreTests {
-	// The score server stand-in on a free loopback port, keeping the list in a new file, and the scene pointed at it.
-	static string Serve (string list) {
-		string listFile = Path.GetTempFileName();
+	// The score server stand-in on a free loopback port, keeping the list in listFile; gives its address.
+	static string Serve (string listFile, string list) {
 		File.WriteAllText(listFile, list);
 		int port = FreePort();
 		ScoreServer.Start(port.ToString(), listFile);
-		Scene.Build("http://127.0.0.1:" + port);
-		return listFile;
+		return "http://127.0.0.1:" + port;
 	}
 
 	static int FreePort () {
@@ -34,11 +32,9 @@ public class ScoreTests {
 
 	[Fact]
 	public void RetryPostsAScoreThatBeatsALineOverItAndATieNotAtAll () {
-		string listFile = Serve("ann,1,40\nbob,1,30\ncid,1,20\n");
+		string listFile = Path.GetTempFileName();
+		FreeRunner game = Play.Start(Serve(listFile, "ann,1,40\nbob,1,30\ncid,1,20\n"));
 		PlayerPrefs.SetString("playerName", "dee");
-		GameObject.Find("Start").SendMessage("OnClick");
-		Engine.Frame();
-		FreeRunner game = FreeRunner.Instance;
 		GameOverAndRetry(game, "35");
 		Assert.Equal("NEW HIGHSCORE", Play.Text(game.startCount));
 		Assert.Equal("ann,1,40\ndee,0,35\ncid,1,20\n", File.ReadAllText(listFile));
@@ -56,24 +52,21 @@ public class ScoreTests {
 	[Fact]
 	public void RetryReadsNoFurtherThanTheEleventhLineAtEachTryAndStartsANewGameWithTheServerDown () {
 		string list = string.Concat(Enumerable.Range(1, 11).Select(n => "p" + n + ",1," + n + "\n")) + "low,0,-5\n";
-		string listFile = Serve(list);
-		GameObject.Find("Start").SendMessage("OnClick");
-		Engine.Frame();
+		string listFile = Path.GetTempFileName();
+		FreeRunner game = Play.Start(Serve(listFile, list));
 		for (int tap = 0; tap < 2; tap++) {
-			GameOverAndRetry(FreeRunner.Instance, "0");
+			GameOverAndRetry(game, "0");
 			Assert.Equal(list, File.ReadAllText(listFile));
-			Assert.False(FreeRunner.Instance.gameOverMenu.active);
+			Assert.False(game.gameOverMenu.active);
 		}
-		Scene.Build("http://127.0.0.1:" + FreePort());
-		GameObject.Find("Start").SendMessage("OnClick");
-		Engine.Frame();
-		GameOverAndRetry(FreeRunner.Instance, "0");
-		Assert.False(FreeRunner.Instance.gameOverMenu.active);
+		game = Play.Start("http://127.0.0.1:" + FreePort());
+		GameOverAndRetry(game, "0");
+		Assert.False(game.gameOverMenu.active);
 	}
 
 	[Fact]
 	public void HighScoresFillThePlayersLevelsAndScoresTablesAfresh () {
-		Serve("\nann,3,40\n\nbob,2,30\n");
+		Scene.Build(Serve(Path.GetTempFileName(), "\nann,3,40\n\nbob,2,30\n"));
 		Engine.Frame();
 		for (int tap = 0; tap < 2; tap++) {
 			GameObject.Find("HighScores").SendMessage("OnClick");

@@ -1,6 +1,6 @@
 // Stand-in for the game's online score server, on 127.0.0.1:PORT, keeping its list in LIST_FILE (lines "player,level,score", best first):
-// GET /game_list/FreeRunHighScores.txt serves the list (empty while the file is missing);
-// GET /highScore_post.php?st=NEW_LINE&so=OLD_LINE writes st over the line equal to so and saves the file.
+// GET /highScore_post.php?st=NEW_LINE&so=OLD_LINE writes st over the line equal to so and saves the file;
+// any other GET, such as /game_list/FreeRunHighScores.txt, serves the list (empty while the file is missing).
 // dotnet run --project stubs/ScoreServer -- PORT LIST_FILE
 using System;
 using System.IO;
@@ -27,17 +27,13 @@ public class ScoreServer {
 
 	static void Answer (HttpListenerContext context, string listFile) {
 		string list = File.Exists(listFile) ? File.ReadAllText(listFile) : "";
-		string path = context.Request.Url.AbsolutePath;
-		if (path == "/highScore_post.php") {
+		if (context.Request.Url.AbsolutePath == "/highScore_post.php") {
 			string[] lines = list.Split('\n');
 			int line = Array.IndexOf(lines, context.Request.QueryString["so"]);
 			if (line >= 0) {
 				lines[line] = context.Request.QueryString["st"];
 				File.WriteAllText(listFile, string.Join("\n", lines));
 			}
-			list = "";
-		} else if (path != "/game_list/FreeRunHighScores.txt") {
-			context.Response.StatusCode = 404;
 			list = "";
 		}
 		byte[] body = Encoding.UTF8.GetBytes(list);
