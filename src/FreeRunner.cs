@@ -149,11 +149,11 @@ public class FreeRunner : MonoBehaviour {
 		StartCoroutine("CountDown");
 	}
 	IEnumerator CountDown(){
-		Transform spawn1 = Instantiate(spawnStart, new Vector3(0f, 0f, 0f), Quaternion.Euler(0, 0, 0)) as Transform;
-		spawn1.transform.parent = directory.transform;
+		Transform spawn1 = Instantiate(spawnStart, Vector3.zero, Quaternion.Euler(0, 0, 0)) as Transform;
+		spawn1.parent = directory.transform;
 		Transform newPlayer = Instantiate (player, Vector3.zero, transform.rotation) as Transform;
 		newPlayer.position = spawn1.position;
-		newPlayer.Translate(Vector3.up * 1f);
+		newPlayer.Translate(Vector3.up);
 		userPlayer = newPlayer.gameObject;
 		countDownMenu.SetActive(true);
 		gameObject.GetComponent<AudioListener>().enabled = true;
@@ -250,8 +250,8 @@ public class FreeRunner : MonoBehaviour {
         if(!exploding){
             exploding = true;
 			menu.SetActive(false);
-			Instantiate(explosion, gameObject.transform.position, transform.rotation);
-			Destroy(userPlayer.gameObject);
+			Instantiate(explosion, transform.position, transform.rotation);
+			Destroy(userPlayer);
 			yield return new WaitForSeconds(0);
 	    	exploding = false;
 			playerDestroyed = true;
@@ -297,7 +297,7 @@ public class FreeRunner : MonoBehaviour {
                 cornerMeteor = new Vector3(100, 25, -50);
             }
             Transform meteor = Instantiate(meteorPrefab, cornerMeteor, transform.rotation) as Transform;
-            meteor.transform.parent = directory.transform;
+            meteor.parent = directory.transform;
             meteor.GetComponent<MeteorStrike>().aimPoint = meteorVector;
             METEOR++;
             if (!bonusGem) {

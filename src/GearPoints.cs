@@ -19,7 +19,7 @@ public class GearPoints : MonoBehaviour {
 		{
 			gemMaterial.Add(texture as Material);
 		}
-		freeRunner = GameObject.Find("FreeRunner").gameObject.GetComponent<FreeRunner>();
+		freeRunner = GameObject.Find("FreeRunner").GetComponent<FreeRunner>();
 		waitTime = 3f - (freeRunner.level * 0.5f);
 	}
 	void Update () {
@@ -30,7 +30,6 @@ public class GearPoints : MonoBehaviour {
 	void TextureChange(){
 		if (gameObject.renderer.material.name == "Green (Instance)") {
 			RaycastHit hitInfo;
-			hitInfo = new RaycastHit();
 			Ray rayDown = new Ray(transform.position, Vector3.down);
 			if (Physics.Raycast (rayDown, out hitInfo)) {
 			} else {

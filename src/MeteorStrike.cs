@@ -12,7 +12,7 @@ public class MeteorStrike : MonoBehaviour {
 	bool hit;
 
 	void Start () {
-        freeRunner = GameObject.Find("FreeRunner").gameObject.GetComponent<FreeRunner>();
+        freeRunner = GameObject.Find("FreeRunner").GetComponent<FreeRunner>();
         if (!audio.isPlaying)
         {
             audio.clip = wind;

@@ -169,7 +169,6 @@ public class GameObject : Object {
 		Engine.objects.Add(this);
 	}
 
-	public GameObject gameObject { get { return this; } }
 	public Renderer renderer { get { return GetComponent<Renderer>(); } }
 	public bool active {
 		get { return self && (transform.parent == null || transform.parent.gameObject.active); }
