@@ -101,8 +101,8 @@ public class FreeRunner : MonoBehaviour {
 	}
 	void Start () {
         gearMat.SetColor("_MainTint", Color.white);
-		object[] gemTexture = Resources.LoadAll("LevelTexture", typeof(Texture));
-		foreach (object texture in gemTexture)
+		object[] levelTextures = Resources.LoadAll("LevelTexture", typeof(Texture));
+		foreach (object texture in levelTextures)
 		{
 			textureList.Add(texture as Texture);
 		}
@@ -149,10 +149,10 @@ public class FreeRunner : MonoBehaviour {
 		StartCoroutine("CountDown");
 	}
 	IEnumerator CountDown(){
-		Transform spawn1 = Instantiate(spawnStart, Vector3.zero, Quaternion.Euler(0, 0, 0)) as Transform;
-		spawn1.parent = directory.transform;
+		Transform spawn = Instantiate(spawnStart, Vector3.zero, Quaternion.Euler(0, 0, 0)) as Transform;
+		spawn.parent = directory.transform;
 		Transform newPlayer = Instantiate (player, Vector3.zero, transform.rotation) as Transform;
-		newPlayer.position = spawn1.position;
+		newPlayer.position = spawn.position;
 		newPlayer.Translate(Vector3.up);
 		userPlayer = newPlayer.gameObject;
 		countDownMenu.SetActive(true);
@@ -301,8 +301,8 @@ public class FreeRunner : MonoBehaviour {
             meteor.GetComponent<MeteorStrike>().aimPoint = meteorVector;
             METEOR++;
             if (!bonusGem) {
-                Transform meteor2 = Instantiate(gemBonusPrefab, block, transform.rotation) as Transform;
-                meteor2.parent = directory.transform;
+                Transform newBonusGem = Instantiate(gemBonusPrefab, block, transform.rotation) as Transform;
+                newBonusGem.parent = directory.transform;
                 bonusGem = true;
             }
             CancelInvoke("MeteorShower");
@@ -353,14 +353,14 @@ public class FreeRunner : MonoBehaviour {
 		return validNeighbors;
 	}
 	
-	private bool HasThreeWallsIntact(Vector2 Vector2ToCheck)
+	private bool HasThreeWallsIntact(Vector2 tileToCheck)
 	{
 		int intactWallCounter = 0;
 		
 		
 		foreach (Vector2 offset in offsets)
 		{
-			Vector2 neighbourToCheck = new Vector2(Vector2ToCheck.x + offset.x, Vector2ToCheck.y + offset.y);
+			Vector2 neighbourToCheck = new Vector2(tileToCheck.x + offset.x, tileToCheck.y + offset.y);
 			
 			if (IsInside(neighbourToCheck) && Maze[(int)neighbourToCheck.x, (int)neighbourToCheck.y] == 1)
 			{

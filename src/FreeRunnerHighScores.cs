@@ -21,12 +21,12 @@ public class FreeRunnerHighScores : MonoBehaviour {
 		uiLevelPosition = levelTable.GetComponent<UITable>();
 	}
 	void OnClick(){
-        GameObject[] go = GameObject.FindGameObjectsWithTag("Label");
-        foreach (GameObject gameobject in go) {
-            Destroy(gameobject);
+        GameObject[] labels = GameObject.FindGameObjectsWithTag("Label");
+        foreach (GameObject label in labels) {
+            Destroy(label);
         }
-		WebClient WebClient = new WebClient();
-		Stream s = WebClient.OpenRead(scoresUrl + "/game_list/FreeRunHighScores.txt");
+		WebClient webClient = new WebClient();
+		Stream s = webClient.OpenRead(scoresUrl + "/game_list/FreeRunHighScores.txt");
 		StreamReader sr = new StreamReader(s);
 		
 		while(!sr.EndOfStream){

@@ -14,10 +14,10 @@ public class GearPoints : MonoBehaviour {
 	public bool gemPlaced;
 	public float waitTime = 3f;
 	void Start(){
-		object[] gemTexture = Resources.LoadAll("GemMaterial", typeof(Material));
-		foreach (object texture in gemTexture)
+		object[] gemMaterials = Resources.LoadAll("GemMaterial", typeof(Material));
+		foreach (object material in gemMaterials)
 		{
-			gemMaterial.Add(texture as Material);
+			gemMaterial.Add(material as Material);
 		}
 		freeRunner = GameObject.Find("FreeRunner").GetComponent<FreeRunner>();
 		waitTime = 3f - (freeRunner.level * 0.5f);
@@ -52,7 +52,7 @@ public class GearPoints : MonoBehaviour {
 	void OnTriggerEnter(Collider collider){
 		if (collider.gameObject.tag == "MyPlayer") {
 			collider1 = collider.gameObject;
-			BoxColor ();
+			PickUp ();
         }
 	}
     IEnumerator Destroy() {
@@ -60,7 +60,7 @@ public class GearPoints : MonoBehaviour {
         freeRunner.METEOR = freeRunner.METEOR - 1;
         Destroy(gameObject);
     }
-	void BoxColor(){
+	void PickUp(){
 		audio.clip = gearPickup;
 		audio.Play();
 		if (gameObject.renderer.material.name == "Red (Instance)") {

@@ -42,8 +42,8 @@ public class Retry : MonoBehaviour
     }
     void ValidateScore()
     {
-        WebClient WebClient = new WebClient();
-        Stream s = WebClient.OpenRead(scoresUrl + "/game_list/FreeRunHighScores.txt");
+        WebClient webClient = new WebClient();
+        Stream s = webClient.OpenRead(scoresUrl + "/game_list/FreeRunHighScores.txt");
         StreamReader sr = new StreamReader(s);
         int x = 0;
         currentLine = 0;
